@@ -1,0 +1,37 @@
+using System.Collections;
+using UnityEngine;
+
+public class ScreenCapturer : MonoBehaviour
+{
+    private static readonly string CaptureFileName = "Capture";
+    
+    [SerializeField] private FlashEffect flashEffect;
+    [SerializeField] private Canvas captureCanvas;
+
+    public void Capture()
+    {
+        // A capture started while a flash is playing is ignored, which also limits how often
+        // captures can happen.
+        if (flashEffect.IsFlashing) return;
+        
+        // A date-time suffix keeps each file from overwriting the last one.
+        var fileName = $"{CaptureFileName}-{FileUtility.GetDateTimeSuffix()}.png";
+        var path = $"{CaptureMenu.CaptureFolderPath}/{fileName}";
+
+        StartCoroutine(_());
+        IEnumerator _()
+        {
+            flashEffect.Flash();
+
+            // The capture canvas is hidden for one frame so it does not appear in the screenshot.
+            captureCanvas.enabled = false;
+            
+            yield return new WaitForEndOfFrame();
+
+            captureCanvas.enabled = true;
+
+            // Capture the screenshot
+            ScreenCapture.CaptureScreenshot(path);
+        }
+    }
+}
