@@ -87,6 +87,21 @@ public class SoundManager : MonoBehaviour
         });
     }
 
+    /// <summary>
+    /// Fades every effect source out, then stops it and puts its volume back to 1.
+    /// </summary>
+    public void FadeEffects(float duration = 0f)
+    {
+        foreach (AudioSource source in effectSources)
+        {
+            source.DOFade(0f, duration).OnComplete(() =>
+            {
+                source.Stop();
+                source.volume = 1;
+            });
+        }
+    }
+
     public void StopBGM()
     {
         bgmSource.Stop();

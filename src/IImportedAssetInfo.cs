@@ -1,0 +1,6 @@
+/// <summary>
+/// An item kept in AssetUIPage.PageAssetTable.
+/// </summary>
+public interface IImportedAssetInfo
+{
+}
