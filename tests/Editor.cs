@@ -1,0 +1,84 @@
+// Test helper: a fresh editor scene, built and loaded as the example host does, in a working folder
+// that holds the README's asset layout, and the host's input through Example.Host.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Example;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Editor
+{
+    public static readonly string Folder = Path.Combine(Path.GetTempPath(), "editor-tests-" + Environment.ProcessId);
+    public static readonly Queue<string> DialogAnswers = new Queue<string>();
+    public static readonly List<string> Log = new List<string>();
+
+    static Editor()
+    {
+        var data = Path.Combine(AppContext.BaseDirectory, "data");
+        Directory.CreateDirectory(Folder);
+        Directory.SetCurrentDirectory(Folder);
+        var title = "Assets/Titles/Demo/";
+        WritePng(title + "banner.png", 8, 2);
+        foreach (var name in new[] { "Alice", "Bob" })
+        {
+            WritePng($"{title}Characters/{name}/{name.ToLower()}1.png", 4, 3);
+            WritePng($"{title}Characters/{name}/{name.ToLower()}2.png", 4, 3);
+        }
+        WritePng(title + "Backgrounds/room.png", 16, 9);
+        WritePng(title + "Backgrounds/street.png", 16, 9);
+        WriteWav("Assets/SE/beep.wav", 8000, 0.25f);
+        File.Copy(Path.Combine(data, "chime.ogg"), "Assets/SE/chime.ogg", true);
+        SFB.StandaloneFileBrowser.Prompt = title => DialogAnswers.Count > 0 ? DialogAnswers.Dequeue() : null;
+        UnityEngine.Debug.Logged += message => Log.Add(message);
+    }
+
+    public static void WritePng(string path, int width, int height)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+        using var stream = File.Create(path);
+        new StbImageWriteSharp.ImageWriter().WritePng(new byte[width * height * 4], width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+    }
+
+    public static void WriteWav(string path, int rate, float seconds)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+        int bytes = (int)(rate * seconds) * 2;
+        using var writer = new BinaryWriter(File.Create(path));
+        writer.Write("RIFF".ToCharArray()); writer.Write(36 + bytes); writer.Write("WAVEfmt ".ToCharArray());
+        writer.Write(16); writer.Write((short)1); writer.Write((short)1); writer.Write(rate); writer.Write(rate * 2);
+        writer.Write((short)2); writer.Write((short)16); writer.Write("data".ToCharArray()); writer.Write(bytes);
+        writer.Write(new byte[bytes]);
+    }
+
+    /// <summary>A new scene on a screen of the given height, loaded and one frame on.</summary>
+    public static void Start(int screenHeight = 1080)
+    {
+        Player.Reset();
+        Log.Clear();
+        DialogAnswers.Clear();
+        UnityEngine.Screen.currentResolution = new Resolution { width = screenHeight * 16 / 9, height = screenHeight };
+        SceneBuilder.Build();
+        Player.Load();
+        Player.Step();
+    }
+
+    /// <summary>Typed lines, as the host takes them.</summary>
+    public static void Do(params string[] lines)
+    {
+        foreach (var line in lines) Host.Execute(line, TextWriter.Null);
+    }
+
+    public static string Screen() => Host.Screen();
+
+    public static T Get<T>(string path) => Host.Find(path).GetComponent<T>();
+
+    public static bool Visible(string name) => Screen().Split('\n').Any(l => l.Trim().StartsWith(name));
+
+    /// <summary>Fails on any exception that the engine caught and logged.</summary>
+    public static void NoErrors() => Assert.Empty(Player.Errors);
+}
