@@ -410,6 +410,7 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
             noPortraitItem.DisplayName = emptyPortraitKey;
             noPortraitItem.gameObject.SetActive(true);
             noPortraitItem.AssetPath = emptyPortraitKey;
+            portraitPage.PageAssetTable.Add(emptyPortraitKey, noPortraitItem);
             
             ImageItemBehaviour initialSelection = null;
 
