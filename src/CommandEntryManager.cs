@@ -207,7 +207,7 @@ public class CommandEntryManager : MonoBehaviour
             yield return waitForEndOfFrame;
 
             // set empty end entry to the current entry
-            SetCurrentEntry(LastEntry);
+            SetCurrentEntry(commandEntries[commandEntries.Count - 1]);
             LastEntry.AddPanel.SetAddButtonToCurrentEntry();
             SelectionBorder.SetAt(LastEntry.EntryButton.transform);
 
