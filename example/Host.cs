@@ -113,6 +113,7 @@ share a name. Actions on one line, separated by ' ; ', land in the same frame.";
         {
             if (!InputAllowed) return;
             var target = Find(path);
+            if (EventSystem.current.currentSelectedGameObject != target) EventSystem.current.SetSelectedGameObject(target);
             try
             {
                 if (target.GetComponent<TMP_InputField>() is TMP_InputField tmp) tmp.Type(c);
@@ -134,7 +135,11 @@ share a name. Actions on one line, separated by ' ; ', land in the same frame.";
                 void Land()
                 {
                     Player.BeforeUpdate -= Land;
-                    foreach (var action in actions) action();
+                    foreach (var action in actions)
+                    {
+                        try { action(); }
+                        catch (ArgumentException e) { Console.WriteLine(e.Message); }
+                    }
                 }
                 Player.BeforeUpdate += Land;
                 Player.Step();

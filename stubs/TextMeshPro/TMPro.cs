@@ -3,6 +3,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -13,7 +14,8 @@ namespace TMPro
         public string text { get => m_text; set => m_text = value ?? ""; }
     }
 
-    public class TMP_InputField : Selectable
+    /// <summary>Selects all its text when it gets the focus, so typing then replaces it.</summary>
+    public class TMP_InputField : Selectable, ISelectHandler
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
@@ -22,6 +24,7 @@ namespace TMPro
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private string m_Text = "";
         private int position;
+        private bool allSelected;
 
         public TextMeshProUGUI textComponent { get => m_TextComponent; set => m_TextComponent = value; }
         public OnChangeEvent onValueChanged => m_OnValueChanged;
@@ -41,6 +44,12 @@ namespace TMPro
             }
         }
 
+        public void OnSelect(BaseEventData eventData)
+        {
+            allSelected = true;
+            position = m_Text.Length;
+        }
+
         public int caretPosition { get => position; set => position = Math.Clamp(value, 0, m_Text.Length); }
         public int stringPosition { get => position; set => position = Math.Clamp(value, 0, m_Text.Length); }
 
@@ -49,7 +58,9 @@ namespace TMPro
         {
             if (onValidateInput != null) c = onValidateInput(m_Text, position, c);
             if (c == '\0') return;
-            int at = position;
+            if (allSelected) m_Text = "";
+            allSelected = false;
+            int at = Math.Min(position, m_Text.Length);
             text = m_Text.Insert(at, c.ToString());
             position = at + 1;
         }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
@@ -32,7 +33,7 @@ namespace UnityEngine.Events
             object[] args = !hasArgument ? dynamicArguments
                 : useObjectArgument ? new object[] { objectArgument } : new[] { Convert(Method(1).GetParameters()[0].ParameterType) };
             try { Method(args.Length).Invoke(target, args); }
-            catch (TargetInvocationException e) when (e.InnerException != null) { throw e.InnerException; }
+            catch (TargetInvocationException e) when (e.InnerException != null) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 
         object Convert(Type type)
