@@ -75,9 +75,45 @@ public static class Editor
 
     public static string Screen() => Host.Screen();
 
+    public const string Entries = "Entries/Command Entry(Clone)";
+    public const string TitleItem = "Title Select Page/Page Group/Folder Page(Clone)/Content/Demo";
+    public const string CharacterItems = "Asset Select Page/Page Group/Folder Page(Clone)/Content/";
+
+    public static string Entry(int index) => $"{Entries}[{index}]";
+
+    public static string Item(string page, string name) => $"{page}/Tab Page/Page Group/Asset Page(Clone)/Content/{name}";
+
+    /// <summary>New project, the Demo backgrounds imported and "room" applied to the default entry.</summary>
+    public static void NewProjectWithBackground()
+    {
+        Do("click New Button", "wait 0.5", "click BackgroundCommandPage/Browse Button", "doubleclick " + TitleItem, "wait 0.5",
+           "click " + Item("BackgroundCommandPage", "room"), "click BackgroundCommandPage/Apply Button", "wait 0.5");
+    }
+
+    /// <summary>Inserts a blank entry after the entry at index and clicks a button of the option panel.</summary>
+    public static void Insert(int after, string button)
+    {
+        Do($"hover {Entry(after)}/Add Panel", "click Add Button", "wait 0.1", "click " + button, "wait 0.1");
+    }
+
+    public static void ImportCharacter(string name)
+    {
+        Do("click DialogueCommandPage/Browse Button", "doubleclick " + TitleItem, "wait 0.1", "doubleclick " + CharacterItems + name, "wait 0.5");
+    }
+
+    /// <summary>A dialogue line after the entry at index, with Alice's portrait imported.</summary>
+    public static void AddLine(int after, string line, string portrait = "alice2")
+    {
+        Insert(after, "Dialogue Button");
+        if (((ICommandPageSaver)CommandPage.GetPageOfType("DialogueCommandPage")).ImportedPaths.Count == 0) ImportCharacter("Alice");
+        Do("click " + Item("DialogueCommandPage", portrait), "type Dialogue Input " + line, "click DialogueCommandPage/Apply Button", "wait 0.5");
+    }
+
+    public static string EntryText(int index) => Get<TMPro.TextMeshProUGUI>(Entry(index) + "/Entry Text").text;
+
     public static T Get<T>(string path) => Host.Find(path).GetComponent<T>();
 
-    public static bool Visible(string name) => Screen().Split('\n').Any(l => l.Trim().StartsWith(name));
+    public static bool Visible(string name) => Screen().Split('\n').Select(l => l.Trim()).Any(l => l == name || new[] { " \"", " [", " (" }.Any(detail => l.StartsWith(name + detail)));
 
     /// <summary>Fails on any exception that the engine caught and logged.</summary>
     public static void NoErrors() => Assert.Empty(Player.Errors);
