@@ -102,11 +102,11 @@ public static class Editor
     }
 
     /// <summary>A dialogue line after the entry at index, with Alice's portrait imported.</summary>
-    public static void AddLine(int after, string line, string portrait = "alice2")
+    public static void AddLine(int after, string line, string portrait = "alice2", string extra = "wait 0")
     {
         Insert(after, "Dialogue Button");
         if (((ICommandPageSaver)CommandPage.GetPageOfType("DialogueCommandPage")).ImportedPaths.Count == 0) ImportCharacter("Alice");
-        Do("click " + Item("DialogueCommandPage", portrait), "type Dialogue Input " + line, "click DialogueCommandPage/Apply Button", "wait 0.5");
+        Do("click " + Item("DialogueCommandPage", portrait), "type Dialogue Input " + line, extra, "click DialogueCommandPage/Apply Button", "wait 0.5");
     }
 
     public static string EntryText(int index) => Get<TMPro.TextMeshProUGUI>(Entry(index) + "/Entry Text").text;
