@@ -64,7 +64,9 @@ namespace PixelCrushers
             saveDataApplied?.Invoke();
         }
 
-        public static string Serialize(object data) => ToNode(data)?.ToJsonString() ?? "";
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        public static string Serialize(object data) => ToNode(data)?.ToJsonString(options) ?? "";
 
         public static T Deserialize<T>(string s, T data = default)
         {
@@ -93,7 +95,10 @@ namespace PixelCrushers
             foreach (var f in Cloner.SerializedFields(value.GetType()))
             {
                 if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) continue;
-                obj[f.Name] = ToNode(f.GetValue(value));
+                // As the engine's JSON utility does, a null string, list or class is written empty.
+                var fieldValue = f.GetValue(value) ?? (f.FieldType == typeof(string) ? "" : f.FieldType.IsArray
+                    ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType, true));
+                obj[f.Name] = ToNode(fieldValue);
             }
             return obj;
         }
