@@ -137,9 +137,10 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
 
     public override void ApplyEntryChanges()
     {
-        base.ApplyEntryChanges();
-
+        // Taken before the page closes, since closing clears nameInput.
         (tabPage.PageGroup.CurrentPage as PortraitUIPage).DisplayName = nameInput.text;
+
+        base.ApplyEntryChanges();
     }
 
     protected override void UpdateCommandFromSelection()

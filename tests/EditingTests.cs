@@ -97,6 +97,8 @@ public class EditingTests
         Assert.Equal(-1, Get<Transform>("Portrait Preview").localScale.x);
         Assert.Equal(Get<Transform>("Dialogue Preview Panel/Portrait Center").position, Get<Transform>("Portrait Preview").position);
         Assert.Equal(Get<Transform>("Dialogue Preview Panel/Text Center").position, Get<Transform>("Dialogue Box").position);
+        Do("click " + Item("DialogueCommandPage", "alice1"));
+        Assert.Equal("Al", Get<TMP_InputField>("Name Input").text);
         NoErrors();
     }
 
