@@ -203,6 +203,7 @@ namespace Example
             var scrollPanel = Make("Entry Scroll Panel", c, -560, 0, 560, 1000);
             var scrollRect = Add<ScrollRect>("Entry Scroll View", scrollPanel.transform, 0, 0, 500, 900);
             scrollRect.gameObject.AddComponent<DisableScrollRectDrag>();
+            var snapElement = scrollRect.gameObject.AddComponent<SnapScrollRectElement>();
             var entries = Make("Entries", scrollRect.transform);
             Set(scrollRect, "m_Content", (RectTransform)entries.transform, "m_Viewport", (RectTransform)scrollRect.transform, "m_ScrollSensitivity", 80f);
             var tutorialImage = Add<Image>("Tutorial Image", scrollRect.transform);
@@ -232,6 +233,7 @@ namespace Example
                 "IconImage", Add<Image>("Icon", entryTemplate.transform), "IconOverlay", Add<Image>("Icon Overlay", entryTemplate.transform),
                 "SideTabImage", sideTab, "EntryText", Label("Entry Text", entryTemplate.transform), "AddPanel", addPanel, "SideTabTweener", sideTabTweener);
             entryTemplate.gameObject.SetActive(false);
+            Set(snapElement, "template", (RectTransform)entryTemplate.transform);
 
             var optionMenuCanvas = Add<Canvas>("Option Menu Canvas", null, 960, 540, 1920, 1080);
             optionMenuCanvas.gameObject.AddComponent<ToggleCanvasOnCommandState>();

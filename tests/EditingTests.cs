@@ -255,6 +255,23 @@ public class EditingTests
     }
 
     [Fact]
+    public void EachCharacterHasATabAndSelectingOneShowsItsPage()
+    {
+        Start();
+        NewProjectWithBackground();
+        Insert(0, "Dialogue Button");
+        ImportCharacter("Alice");
+        ImportCharacter("Bob");
+        Assert.True(Visible("bob1 (button)") && !Visible("alice1 (button)"));
+
+        Do("click DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[0]/Tab Button");
+        Assert.True(Visible("alice1 (button)") && !Visible("bob1 (button)"));
+        Assert.Equal("Tab Selected", Get<Image>("DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[0]/Tab Button").sprite.name);
+        Assert.Equal("Tab", Get<Image>("DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[1]/Tab Button").sprite.name);
+        NoErrors();
+    }
+
+    [Fact]
     public void ATitleWithNoCharactersListsNone()
     {
         Directory.CreateDirectory(Path.Combine(Folder, "Assets/Titles/Empty/Characters"));

@@ -122,7 +122,6 @@ namespace PixelCrushers.DialogueSystem
         [Serializable]
         public class ConversationEvents
         {
-            public SubtitleEvent onConversationLine = new SubtitleEvent();
             public SubtitleEvent onConversationLineEnd = new SubtitleEvent();
         }
 

@@ -33,7 +33,6 @@ namespace NatSuite.Recorders.Clocks
 {
     public class RealtimeClock
     {
-        public long timestamp => (long)(Time.time * 1e9);
     }
 }
 

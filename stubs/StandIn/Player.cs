@@ -180,11 +180,6 @@ namespace StandIn
             if (co != null) co.done = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in coroutines.Where(c => c.owner == owner)) co.done = true;
-        }
-
         static void RunCoroutines(bool endOfFrame)
         {
             InEndOfFrame = endOfFrame;

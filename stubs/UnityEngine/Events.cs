@@ -64,14 +64,9 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(call);
         }
 
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
-
         protected abstract int DynamicArgumentCount { get; }
         protected void AddCall(Delegate call) => runtimeCalls.Add(call);
         protected void RemoveCall(Delegate call) => runtimeCalls.Remove(call);
-        public void RemoveAllListeners() => runtimeCalls.Clear();
 
         protected void InvokeAll(object[] arguments)
         {

@@ -141,7 +141,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) => Player.StopCoroutine(routine);
-        public void StopAllCoroutines() => Player.StopCoroutines(this);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -160,9 +159,6 @@ namespace UnityEngine
             get => parent == null ? localPosition : parent.position + localPosition;
             set => localPosition = parent == null ? value : value - parent.position;
         }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public Transform root => parent == null ? this : parent.root;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -187,12 +183,9 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public Vector3 TransformPoint(Vector3 point) => position + point;
         public Vector3 InverseTransformPoint(Vector3 point) => point - position;
-
-        public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
 
         internal IEnumerable<Transform> Descendants() => children.SelectMany(c => new[] { c }.Concat(c.Descendants()));
 

@@ -129,10 +129,10 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public Color normalColor, disabledColor;
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
-            normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
+            normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
         };
     }
 
