@@ -47,7 +47,9 @@ public class EditingTests
     {
         Start();
         NewProjectWithBackground();
-        Do($"hover {Entry(0)}/Add Panel", "click Add Button", "wait 0.1");
+        Do($"hover {Entry(0)}/Add Panel");
+        Assert.Equal(Get<Transform>(Entry(0) + "/Add Panel/Add Button Position").position, Get<Transform>("Add Button").position);
+        Do("click Add Button", "wait 0.1");
 
         Assert.Equal(3, CommandEntryManager.Instance.CommandEntries.Count);
         Assert.Same(CommandEntryManager.Instance.CommandEntries[1], CommandEntryManager.Instance.CurrentEntry);

@@ -21,6 +21,7 @@ public class StartTests
         Player.Run(0.6f);
         Assert.True(Visible("Capture Panel"));
         Assert.Equal(-480 - 120, panel.localPosition.y);
+        Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(Folder, "Captures")));
         NoErrors();
     }
 
