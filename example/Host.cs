@@ -38,8 +38,7 @@ share a name. Actions on one line, separated by ' ; ', land in the same frame.";
         {
             var parts = path.Split('/');
             var (first, firstIndex) = Segment(parts[0]);
-            var matches = Player.Roots.SelectMany(r => new[] { r.transform }.Concat(r.GetComponentsInChildren<Transform>()))
-                .Distinct().Where(t => t.name == first).ToList();
+            var matches = Player.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == first).ToList();
             if (matches.Count > 1 && firstIndex < 0) matches = matches.Where(t => t.gameObject.activeInHierarchy).ToList();
             if (matches.Count == 0 || (matches.Count > 1 && firstIndex < 0)) throw new ArgumentException($"'{parts[0]}' names {matches.Count} objects");
             var current = matches[Math.Max(firstIndex, 0)];
