@@ -18,12 +18,7 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         public bool active { get; internal set; } = true;
 
-        public void Kill(bool complete = false)
-        {
-            if (!active) return;
-            active = false;
-            if (complete) { apply(1); onComplete?.Invoke(); }
-        }
+        public void Kill() => active = false;
     }
 
     public class Tweener : Tween { }

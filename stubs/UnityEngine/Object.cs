@@ -64,7 +64,6 @@ namespace UnityEngine
         internal GameObject(bool bare) { Player.Register(this); }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => m_IsActive;
         public bool activeInHierarchy => m_IsActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
