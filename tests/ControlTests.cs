@@ -99,8 +99,8 @@ public class ControlTests
     {
         Start();
         File.WriteAllText(Path.Combine(Folder, "note.txt"), "A note");
-        DialogAnswers.Enqueue(Path.Combine(Folder, "Assets/Titles/Demo/Backgrounds/room.png"));
-        DialogAnswers.Enqueue(Path.Combine(Folder, "note.txt"));
+        DialogAnswers.Enqueue("Assets/Titles/Demo/Backgrounds/room.png");
+        DialogAnswers.Enqueue("note.txt");
         Do("click Open Image Button", "click Open Text Button", "wait 0.1");
         var texture = Get<RawImage>("Sample Image").texture;
         Assert.Equal((16, 9), (texture.width, texture.height));

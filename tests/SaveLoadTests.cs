@@ -26,7 +26,7 @@ public class SaveLoadTests
         Do("click Sound Option Group/Fade Button", "type Fade Input 3", "click Fade Option Group/Apply Button", "wait 0.5");
         Insert(3, "Wait Button");
         Do("type Number Input 0.5", "click WaitCommandPage/Apply Button", "wait 0.5");
-        DialogAnswers.Enqueue(ProjectFile);
+        DialogAnswers.Enqueue("project.json");
         Do("click Save Button");
     }
 
@@ -45,7 +45,7 @@ public class SaveLoadTests
             SaveSystem.Deserialize<SavedGameData>(saved).GetData("CommandEntryManager")).dataList.Count);
 
         Start();
-        DialogAnswers.Enqueue(ProjectFile);
+        DialogAnswers.Enqueue("project.json");
         Do("click Load Button", "wait 1");
         NoErrors();
         Assert.False(Visible("Main Menu"));

@@ -1,6 +1,8 @@
 // Stand-in for the system file dialogs (SFB.StandaloneFileBrowser): the dialog's title goes to the
-// host, which answers with the next typed line; an empty line or the end of input cancels.
+// host, which answers with the next typed line; an empty line or the end of input cancels. As the
+// system's dialogs do, they return a full path: a typed one is made full against the working folder.
 using System;
+using System.IO;
 
 namespace SFB
 {
@@ -12,10 +14,13 @@ namespace SFB
         public static string[] OpenFilePanel(string title, string directory, string extension, bool multiselect)
         {
             var path = Prompt(title);
-            return string.IsNullOrEmpty(path) ? new string[0] : new[] { path };
+            return string.IsNullOrEmpty(path) ? new string[0] : new[] { Path.GetFullPath(path) };
         }
 
         public static string SaveFilePanel(string title, string directory, string defaultName, string extension)
-            => Prompt(title) ?? "";
+        {
+            var path = Prompt(title);
+            return string.IsNullOrEmpty(path) ? "" : Path.GetFullPath(path);
+        }
     }
 }
