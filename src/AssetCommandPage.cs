@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -56,32 +55,6 @@ public abstract class AssetCommandPage : CommandPage
             SoundCommand soundCommand => soundCommand.AssetFolderPath,
             _ => null
         };
-    }
-
-    /// <summary>
-    /// Imports each saved folder with ImportFolder, which takes the folder's relative path and a handler
-    /// to call when it is done. Imports finish asynchronously, so a counter fires the handler once,
-    /// after the last folder completes, in any order.
-    /// </summary>
-    protected static void ImportSavedFolders(List<string> paths, Action<string, Action> ImportFolder, Action ImportFinishedHandler)
-    {
-        if (paths.Count == 0)
-        {
-            ImportFinishedHandler?.Invoke();
-            return;
-        }
-
-        int count = 0;
-        foreach (string relativePath in paths)
-        {
-            ImportFolder(relativePath, () =>
-            {
-                if (++count == paths.Count)
-                {
-                    ImportFinishedHandler?.Invoke();
-                }
-            });
-        }
     }
 
     /// <summary>

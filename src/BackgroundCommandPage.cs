@@ -175,8 +175,24 @@ public class BackgroundCommandPage : AssetCommandPage, ICommandPageSaver
 
     void ICommandPageSaver.ImportSavedAssets(List<string> paths, Action ImportFinishedHandler)
     {
-        ImportSavedFolders(paths, (relativePath, FolderImportedHandler) =>
-            ImportBackgrounds(AssetPathInfo.TitleAssetPath + '/' + relativePath, FolderImportedHandler), ImportFinishedHandler);
+        if (paths.Count == 0)
+        {
+            ImportFinishedHandler?.Invoke();
+            return;
+        }
+
+        // Counts finished folder imports so the handler runs once, after the last one.
+        int count = 0;
+        foreach (string relativePath in paths)
+        {
+            ImportBackgrounds(AssetPathInfo.TitleAssetPath + '/' + relativePath, () =>
+            {
+                if (++count == paths.Count)
+                {
+                    ImportFinishedHandler?.Invoke();
+                }
+            });
+        }
     }
 
     void ICommandPageSaver.LoadDataToEntry(CommandEntryBehaviour entry, CommandEntrySaver.EntryData data)

@@ -459,8 +459,26 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
 
     void ICommandPageSaver.ImportSavedAssets(List<string> paths, Action ImportFinishedHandler)
     {
-        ImportSavedFolders(paths, (relativePath, FolderImportedHandler) =>
-            ImportCharacterPortraits(AssetPathInfo.TitleAssetPath + '/' + relativePath, (CommandTabPage page) => FolderImportedHandler()), ImportFinishedHandler);
+        if (paths.Count == 0)
+        {
+            ImportFinishedHandler?.Invoke();
+            return;
+        }
+        
+        // Imports finish asynchronously, so a counter fires the handler once, after the last
+        // folder completes, in any order.
+        int count = 0;
+        foreach (string relativePath in paths)
+        {
+            string fullPath = AssetPathInfo.TitleAssetPath + '/' + relativePath;
+            ImportCharacterPortraits(fullPath, (CommandTabPage page) =>
+            {
+                if (++count == paths.Count)
+                {
+                    ImportFinishedHandler.Invoke();
+                }
+            });
+        }
     }
 
     void ICommandPageSaver.LoadDataToEntry(CommandEntryBehaviour entry, CommandEntrySaver.EntryData data)

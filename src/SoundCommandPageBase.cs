@@ -170,8 +170,25 @@ public abstract class SoundCommandPageBase : AssetCommandPage, ICommandPageSaver
 
     void ICommandPageSaver.ImportSavedAssets(List<string> paths, Action ImportFinishedHandler)
     {
-        ImportSavedFolders(paths, (relativePath, FolderImportedHandler) =>
-            ImportAudioToNewPage(GetFullFolderPath(relativePath), FolderImportedHandler), ImportFinishedHandler);
+        if (paths.Count == 0)
+        {
+            ImportFinishedHandler?.Invoke();
+            return;
+        }
+
+        // Counts finished folder imports so the handler runs once, after the last one.
+        int count = 0;
+        foreach (string relativePath in paths)
+        {
+            string fullPath = GetFullFolderPath(relativePath);
+            ImportAudioToNewPage(fullPath, () =>
+            {
+                if (++count == paths.Count)
+                {
+                    ImportFinishedHandler?.Invoke();
+                }
+            });
+        }
     }
 
     void ICommandPageSaver.LoadDataToEntry(CommandEntryBehaviour entry, CommandEntrySaver.EntryData data)
