@@ -77,13 +77,19 @@ public static class AssetUtility
     private static readonly string[] audioFileExtensions = new[] { ".ogg", ".wav" };
     private static readonly string[] spriteFileExtensions = new[] { ".jpg", ".png" };
 
+    /// <summary>
+    /// A file that fails to load is handed on as a null clip.
+    /// </summary>
     private static IEnumerator LoadAudioClipRoutine( string path, Action<AudioClip, string> ClipLoadedHandler )
     {
-        var request = UnityWebRequestMultimedia.GetAudioClip( "file://" + path, AudioType.UNKNOWN );
+        using var request = UnityWebRequestMultimedia.GetAudioClip( "file://" + path, AudioType.UNKNOWN );
         yield return request.SendWebRequest();
 
-        var clip = DownloadHandlerAudioClip.GetContent( request );
-        clip.name = System.IO.Path.GetFileNameWithoutExtension( path );
+        var clip = request.error == null ? DownloadHandlerAudioClip.GetContent( request ) : null;
+        if ( clip != null )
+        {
+            clip.name = System.IO.Path.GetFileNameWithoutExtension( path );
+        }
         ClipLoadedHandler.Invoke( clip, path );
     }
 
@@ -106,7 +112,11 @@ public static class AssetUtility
         {
             Utility.Instance.StartCoroutine( LoadAudioClipRoutine( filePath, ( clip, clipPath ) =>
               {
-                  ClipLoadedHandler.Invoke( clip, clipPath );
+                  // A clip that failed to load is left out but still counted.
+                  if ( clip != null )
+                  {
+                      ClipLoadedHandler.Invoke( clip, clipPath );
+                  }
                   // count rises only after the handler has run, so the WaitUntil below waits for
                   // every clip.
                   count++;

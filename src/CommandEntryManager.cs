@@ -271,6 +271,9 @@ public class CommandEntryManager : MonoBehaviour
 
             var command = entry.Command;
 
+            // An entry left without a command has nothing to run.
+            if (command == null) continue;
+
             command.Execute();
 
             yield return new WaitUntil(() => command.IsFinished);
@@ -311,6 +314,9 @@ public class CommandEntryManager : MonoBehaviour
 
             foreach (var command in commands)
             {
+                // The dialogue preview passes a null background command when no earlier one exists.
+                if (command == null) continue;
+
                 command.Execute();
 
                 yield return new WaitUntil(() => command.IsFinished);

@@ -45,6 +45,9 @@ public class CommandEntrySaver : Saver
         {
             var entry = CommandEntryManager.Instance.CommandEntries[i];
 
+            // An entry left without a command has nothing to save.
+            if (entry.IsEmpty) continue;
+
             EntryData data = new EntryData();
 
             data.commandData = SaveSystem.Serialize(entry.Command);

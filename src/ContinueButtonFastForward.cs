@@ -7,7 +7,8 @@ public class ContinueButtonFastForward : StandardUIContinueButtonFastForward
 
     /// <summary>
     /// Non-skippable entries ignore fast-forward. Otherwise a running typewriter is finished first;
-    /// with a positive delay the canvas is hidden instead of advancing.
+    /// with a positive delay the canvas is hidden for that delay, then shown again as the dialogue
+    /// advances.
     /// </summary>
     public override void OnFastForward()
     {
@@ -25,6 +26,7 @@ public class ContinueButtonFastForward : StandardUIContinueButtonFastForward
             if (nextEntryDelay > 0)
             {
                 dialogueCanvas.enabled = false;
+                Utility.Instance.DoActionAfterTime(EnableCanvasAndContinue, nextEntryDelay);
                 return;
             }
             base.OnFastForward();

@@ -56,8 +56,12 @@ public class DeferredButtonClickedHandler : MonoBehaviour, IPointerClickHandler
         evaluating = false;
     }
 
+    /// <summary>
+    /// Deactivation stops a running evaluation, so its count and flag are cleared here.
+    /// </summary>
     private void OnEnable()
     {
-
+        clickCount = 0;
+        evaluating = false;
     }
 }

@@ -128,9 +128,9 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
         command.IsPortraitFlipped = portraitImage.rectTransform.localScale.x < 0 ? true : false;
         command.PortraitPosition = portraitPosition;
         command.TextPanelPosition = textPanelPosition;
-        // Records which character tab the portrait came from; UpdateSelectionFromCommand uses this
-        // key to reselect the tab when the entry is reopened.
-        command.AssetFolderPath = (tabPage.PageGroup.CurrentPage as PortraitUIPage).AssetFolderPath;
+        // Records which character tab the portrait came from, which need not be the tab shown now;
+        // UpdateSelectionFromCommand uses this key to reselect the tab when the entry is reopened.
+        command.AssetFolderPath = SelectedOrCurrentPage.AssetFolderPath;
 
         return command;
     }
@@ -138,7 +138,7 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
     public override void ApplyEntryChanges()
     {
         // Taken before the page closes, since closing clears nameInput.
-        (tabPage.PageGroup.CurrentPage as PortraitUIPage).DisplayName = nameInput.text;
+        SelectedOrCurrentPage.DisplayName = nameInput.text;
 
         base.ApplyEntryChanges();
     }
@@ -211,6 +211,13 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
     }
 
     /// <summary>
+    /// The character page that the selected portrait is on, or the page shown when none is selected.
+    /// </summary>
+    PortraitUIPage SelectedOrCurrentPage => selectedImage != null
+        ? selectedImage.GetComponentInParent<PortraitUIPage>(true)
+        : tabPage.PageGroup.CurrentPage as PortraitUIPage;
+
+    /// <summary>
     /// Greater than one because the table always contains the "No Portrait" entry added in Awake
     /// and re-added on unimport.
     /// </summary>
@@ -255,11 +262,8 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
         // would be active when this dialogue runs.
         int index = CommandEntryManager.Instance.CurrentEntryIndex - 1;
         var lastBgCommand = CommandEntryManager.Instance.GetLastCommandOfType<BackgroundCommand>(index);
-        if (lastBgCommand != null)
-        {
-            backgroundPreview.sprite = lastBgCommand.BackgroundImage;
-            lastBackgroundCommand = lastBgCommand;
-        }
+        backgroundPreview.sprite = lastBgCommand != null ? lastBgCommand.BackgroundImage : blankBackground;
+        lastBackgroundCommand = lastBgCommand;
     }
 
     public void SelectImage(ImageItemBehaviour imageItem)

@@ -29,9 +29,7 @@ public class FlashEffect : MonoBehaviour
             flashImage.enabled = true;
             yield return new WaitForSeconds(flashDuration);
             
-            // The fade lasts flashDuration while the wait below uses fadeDuration, so the image is
-            // reset after the longer of the two settings.
-            flashImage.DOFade(0, flashDuration);
+            flashImage.DOFade(0, fadeDuration);
             yield return new WaitForSeconds(fadeDuration);
             
             flashImage.enabled = false;

@@ -106,8 +106,8 @@ public class FolderSelectPage : MonoBehaviour
 
     public void ConfirmSelect()
     {
-        // A selection is required; with none, CurrentSelectedItem is null.
-        CurrentSelectedItem.OnConfirmSelect.Invoke();
+        // With no item selected, CurrentSelectedItem is null and there is nothing to confirm.
+        CurrentSelectedItem?.OnConfirmSelect.Invoke();
     }
     
     public void SelectItem(DirectoryItemBehaviour item)

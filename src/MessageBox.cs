@@ -44,21 +44,23 @@ public class MessageBox : MonoBehaviour
     }
 
     /// <summary>
-    /// Close runs after the callback and clears both callbacks, so each callback fires at most
-    /// once.
+    /// Close runs before the callback and clears both callbacks, so each callback fires at most
+    /// once, and a box that the callback opens stays open.
     /// </summary>
     public void Confirm()
     {
         RaycastBlocker.UnblockCurrentTarget();
-        OnConfirm?.Invoke();
+        var onConfirm = OnConfirm;
         Close();
+        onConfirm?.Invoke();
     }
 
     public void Cancel()
     {
         RaycastBlocker.UnblockCurrentTarget();
-        OnCancel?.Invoke();
+        var onCancel = OnCancel;
         Close();
+        onCancel?.Invoke();
     }
 
     public void ShowChoiceMessage(string message, Action OnConfirm, Action OnCancel = null)

@@ -43,7 +43,7 @@ public class RichTextInputHandler : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.B) && Input.GetKey(KeyCode.LeftControl))
+        if (inputField.isFocused && Input.GetKeyDown(KeyCode.B) && Input.GetKey(KeyCode.LeftControl))
         {
             print("b pressed");
             SetBold(!boldOn);

@@ -23,15 +23,18 @@ public class ScreenCapturer : MonoBehaviour
         {
             flashEffect.Flash();
 
-            // The capture canvas is hidden for one frame so it does not appear in the screenshot.
+            // The capture canvas is hidden until the frame the screenshot is taken in has ended, so
+            // it does not appear in the screenshot.
             captureCanvas.enabled = false;
             
             yield return new WaitForEndOfFrame();
 
-            captureCanvas.enabled = true;
-
             // Capture the screenshot
             ScreenCapture.CaptureScreenshot(path);
+
+            yield return new WaitForEndOfFrame();
+
+            captureCanvas.enabled = true;
         }
     }
 }

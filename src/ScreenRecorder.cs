@@ -26,8 +26,9 @@ public class ScreenRecorder : MonoBehaviour
     {
         IsRecording = true;
         var sampleRate = AudioSettings.outputSampleRate;
-        // The speaker mode's numeric value is used as the channel count.
-        var channelCount = (int)AudioSettings.speakerMode;
+        // The channel count of each speaker mode, by its numeric value: Raw (taken as stereo), Mono,
+        // Stereo, Quad, Surround, 5.1, 7.1 and Prologic.
+        var channelCount = new[] { 2, 1, 2, 4, 5, 6, 8, 2 }[(int)AudioSettings.speakerMode];
         var clock = new RealtimeClock();
         // Sound is taken from the AudioListener on the recording camera.
         var audioListener = recordingCam.GetComponent<AudioListener>();

@@ -51,6 +51,8 @@ public class SoundManager : MonoBehaviour
 
     public void PlayBGM(AudioClip clip, float volume = 1, float pitch = 1)
     {
+        // A fade still running would go on lowering the volume and then stop this track.
+        bgmSource.DOKill();
         bgmSource.clip = clip;
         bgmSource.volume = volume;
         bgmSource.pitch = pitch;
@@ -59,6 +61,8 @@ public class SoundManager : MonoBehaviour
 
     public void PlayBGS(AudioClip clip, float volume = 1, float pitch = 1)
     {
+        // A fade still running would go on lowering the volume and then stop this track.
+        bgsSource.DOKill();
         bgsSource.clip = clip;
         bgsSource.volume = volume;
         bgsSource.pitch = pitch;
@@ -139,6 +143,8 @@ public class SoundManager : MonoBehaviour
     public void CrossFadeBGS(AudioClip clip)
     {
         var newSource = bgsSource.gameObject.AddComponent<AudioSource>();
+        newSource.loop = bgsSource.loop;
+        newSource.outputAudioMixerGroup = bgsSource.outputAudioMixerGroup;
         newSource.clip = clip;
         newSource.volume = 0f;
         newSource.Play();
@@ -160,6 +166,8 @@ public class SoundManager : MonoBehaviour
     public void CrossFadeBGM(AudioClip clip)
     {
         var newSource = bgmSource.gameObject.AddComponent<AudioSource>();
+        newSource.loop = bgmSource.loop;
+        newSource.outputAudioMixerGroup = bgmSource.outputAudioMixerGroup;
         newSource.clip = clip;
         newSource.volume = 0f;
         newSource.Play();
@@ -207,8 +215,16 @@ public class SoundManager : MonoBehaviour
 
     public void StopAllSound()
     {
-        bgmSource.Stop();
-        bgsSource.Stop();
+        // A crossfade's new source sits beside the old one until the swap, so both are stopped.
+        foreach (AudioSource source in bgmSource.GetComponents<AudioSource>())
+        {
+            source.Stop();
+        }
+
+        foreach (AudioSource source in bgsSource.GetComponents<AudioSource>())
+        {
+            source.Stop();
+        }
 
         foreach (AudioSource source in effectSources)
         {

@@ -25,8 +25,11 @@ public class WaitCommandPage : CommandPage, ICommandPageSaver
         // created only for an empty entry.
         waitCommand = waitCommand ?? new WaitCommand();
 
-        // Throws on empty or non-numeric input.
-        waitCommand.WaitTime = float.Parse(numberInput.text);
+        // Empty or non-numeric input leaves the wait time as it was (0 for a new command).
+        if (float.TryParse(numberInput.text, out float waitTime))
+        {
+            waitCommand.WaitTime = waitTime;
+        }
     }
 
     protected override void UpdateEntry(CommandEntryBehaviour entry)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using StandIn;
 using UnityEngine;
@@ -22,9 +23,11 @@ public class CaptureTests
         Host.Click("Capture Button");
         Assert.False(canvas.enabled);
         Player.Step();
-        Assert.True(canvas.enabled);
+        Assert.False(canvas.enabled);
         Assert.True(Get<Image>("Flash").enabled);
         var png = File.ReadAllBytes(Assert.Single(Captures("Capture-*.png")));
+        Player.Step();
+        Assert.True(canvas.enabled);
         Assert.Equal((1920, 1080), (png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19], png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23]));
 
         Player.Run(0.2f);
@@ -32,6 +35,14 @@ public class CaptureTests
         Assert.True(canvas.enabled);
         Player.Run(1.5f);
         Assert.False(Get<Image>("Flash").enabled);
+
+        // A flash held longer than its fade still ends with the image's own colour.
+        var flash = Get<FlashEffect>("Capture Panel");
+        var color = Get<Image>("Flash").color;
+        typeof(FlashEffect).GetField("flashDuration", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(flash, 1.2f);
+        flash.Flash();
+        Player.Run(3f);
+        Assert.Equal(color, Get<Image>("Flash").color);
         NoErrors();
     }
 

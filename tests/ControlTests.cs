@@ -39,6 +39,8 @@ public class ControlTests
 
         Do("type Dialogue Input Hi", "key LeftControl+B", "type Dialogue Input x", "key LeftControl+B", "type Dialogue Input !");
         Assert.Equal("Hi<b>x</b>!", Get<TMP_InputField>("Dialogue Input").text);
+        Do("hover Load Button", "key LeftControl+B");
+        Assert.Equal("Hi<b>x</b>!", Get<TMP_InputField>("Dialogue Input").text);
     }
 
     [Fact]
@@ -65,6 +67,12 @@ public class ControlTests
         Do($"click {Entry(0)}/Entry Button", "wait 0.2");
         Assert.False(Visible("Edit Group"));
         Do("wait 0.2");
+        Assert.True(Visible("Edit Group"));
+        Do("click Raycast Blocker", $"click {Entry(0)}/Entry Button");
+        Host.Find(Entry(0)).SetActive(false);
+        Do("wait 0.5");
+        Host.Find(Entry(0)).SetActive(true);
+        Do($"click {Entry(0)}/Entry Button", "wait 0.5");
         Assert.True(Visible("Edit Group"));
 
         Do("click Raycast Blocker", $"click {Entry(0)}/Entry Button", $"click {Entry(0)}/Entry Button", $"click {Entry(0)}/Entry Button", "wait 0.5");

@@ -167,6 +167,14 @@ public class EditingTests
         Assert.False(Visible("Tab(Clone)"));
         Assert.Empty(((ICommandPageSaver)CommandPage.GetPageOfType("DialogueCommandPage")).ImportedPaths);
         Assert.Equal("Character", Get<TMP_InputField>("Name Input").text);
+
+        // A box that a confirm opens stays up until it is confirmed in turn.
+        MessageBox.Instance.ShowChoiceMessage("First?", () => MessageBox.Instance.ShowMessage("Second"));
+        Do("click Message Box/Confirm Button");
+        Assert.Equal(("Second", 1f), (Get<TextMeshProUGUI>("Message Box/Message").text, Get<CanvasGroup>("Message Box").alpha));
+        Do("click Message Box/Confirm Button");
+        Assert.Equal(0, Get<CanvasGroup>("Message Box").alpha);
+        Assert.False(Visible("Raycast Blocker"));
         NoErrors();
     }
 
@@ -216,6 +224,11 @@ public class EditingTests
 
         Do("type Number Input 3", $"doubleclick {Entry(1)}/Entry Button", "wait 0.5");
         Assert.Equal("1.5", Get<TMP_InputField>("Number Input").text);
+
+        // Text that is no number keeps the time the command had.
+        Get<TMP_InputField>("Number Input").text = "";
+        Do("click WaitCommandPage/Apply Button", "wait 0.5");
+        Assert.Equal("Wait For 1.5 Seconds.", EntryText(1));
         NoErrors();
     }
 
@@ -270,6 +283,15 @@ public class EditingTests
         Assert.True(Visible("alice1 (button)") && !Visible("bob1 (button)"));
         Assert.Equal("Tab Selected", Get<Image>("DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[0]/Tab Button").sprite.name);
         Assert.Equal("Tab", Get<Image>("DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[1]/Tab Button").sprite.name);
+
+        // A portrait picked on one tab and applied from another keeps its own character.
+        const string pages = "DialogueCommandPage/Tab Page/Page Group/Asset Page(Clone)";
+        Do($"click {pages}[0]/Content/alice2", "type Name Input Al", "click DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[1]/Tab Button",
+           "type Dialogue Input Hi", "click DialogueCommandPage/Apply Button", "wait 0.5", $"doubleclick {Entry(1)}/Entry Button", "wait 0.5");
+        Assert.Equal("alice2", Get<Image>("Portrait Preview").sprite.name);
+        Assert.True(Visible("alice2 (button)"));
+        Do("click DialogueCommandPage/Tab Page/Tab Group/Tabs/Tab(Clone)[1]/Tab Button", $"click {pages}[1]/Content/bob1");
+        Assert.Equal("Bob", Get<TMP_InputField>("Name Input").text);
         NoErrors();
     }
 
@@ -285,6 +307,8 @@ public class EditingTests
             Do("click DialogueCommandPage/Browse Button", "doubleclick Title Select Page/Page Group/Folder Page(Clone)/Content/Empty", "wait 0.1");
             Assert.True(Visible("Asset Select Page"));
             Assert.Empty(Host.Find("Asset Select Page/Page Group/Folder Page(Clone)/Content").GetComponentsInChildren<DirectoryItemBehaviour>());
+            Do("click Asset Select Page/Confirm Button");
+            Assert.True(Visible("Asset Select Page"));
             NoErrors();
         }
         finally

@@ -45,6 +45,17 @@ public class HelperTests
         Assert.True(finished);
         Assert.Equal(0.25f, clips["beep"], 3);
         Assert.Equal(0.5f, clips["chime"], 2);
+
+        // A file that does not decode is left out, and the folder still finishes.
+        var folder = Path.Combine(Editor.Folder, "Broken SE");
+        Editor.WriteWav(Path.Combine(folder, "beep.wav"), 8000, 0.25f);
+        File.WriteAllText(Path.Combine(folder, "bad.ogg"), "not a sound");
+        clips.Clear();
+        finished = false;
+        AssetUtility.LoadAudioClipsFromPath(folder, (clip, path) => clips[clip.name] = clip.length, () => finished = true);
+        Player.Run(0.1f);
+        Assert.True(finished);
+        Assert.Equal(new[] { "beep" }, clips.Keys);
         Editor.NoErrors();
     }
 

@@ -96,6 +96,26 @@ public class RunTests
         DialogueManager.currentConversationState.subtitle.dialogueEntry.fields[1].value = "2";
         Do("click Continue Button", "wait 0.5");
         Assert.False(Get<Canvas>("Dialogue Canvas").enabled);
+        Do("wait 1.6");
+        Assert.True(Get<Canvas>("Dialogue Canvas").enabled);
+        Do("wait 1.1");
+        Assert.False(DialogueManager.IsConversationActive);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ARunAndASavePassOverAnEntryLeftWithoutACommand()
+    {
+        Start();
+        NewProjectWithBackground();
+        Do($"hover {Entry(0)}/Add Panel", "click Add Button", "wait 0.1", "click Run Button", "wait 1.5");
+
+        Assert.False(DialogueManager.IsConversationActive);
+        Assert.True(Get<Canvas>("Command Canvas").enabled);
+        System.IO.File.Delete("blank.json");
+        DialogAnswers.Enqueue("blank.json");
+        Do("click Save Button");
+        Assert.Contains("Background", System.IO.File.ReadAllText("blank.json"));
         NoErrors();
     }
 
@@ -131,6 +151,7 @@ public class RunTests
 
         sounds.PlayOrCrossBGM(clip);
         var first = sounds.BgmSource;
+        first.loop = true;
         sounds.PlayOrCrossBGM(clip);
         Player.Run(0.5f);
         Assert.Same(first, sounds.BgmSource);
@@ -139,6 +160,18 @@ public class RunTests
         Assert.NotSame(first, sounds.BgmSource);
         Assert.True(first == null);
         Assert.Equal(1, sounds.BgmSource.volume);
+        Assert.True(sounds.BgmSource.loop);
+
+        // A new track is not stopped by an earlier fade, and a stop mid-crossfade stops both tracks.
+        sounds.FadeBGM(0.5f);
+        sounds.PlayBGM(clip);
+        Player.Run(0.6f);
+        Assert.True(sounds.BgmSource.isPlaying);
+        Assert.Equal(1, sounds.BgmSource.volume);
+        sounds.PlayOrCrossBGM(clip);
+        sounds.StopAllSound();
+        Player.Run(1.1f);
+        Assert.False(sounds.BgmSource.isPlaying);
 
         sounds.PlayBGS(clip);
         sounds.FadeBGS(0.25f);

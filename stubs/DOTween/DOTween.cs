@@ -1,5 +1,5 @@
-// Stand-in for DOTween (DG.Tweening): fades and moves that run on the engine's time, with Kill and
-// OnComplete; a tween whose target is destroyed is dropped.
+// Stand-in for DOTween (DG.Tweening): fades and moves that run on the engine's time, with Kill, DOKill
+// and OnComplete; a tween whose target is destroyed is dropped.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +36,13 @@ namespace DG.Tweening
             return tween;
         }
 
+        internal static int Kill(UnityEngine.Object target)
+        {
+            var killed = tweens.Where(t => t.active && t.target == target).ToList();
+            killed.ForEach(t => t.Kill());
+            return killed.Count;
+        }
+
         /// <summary>Moves every running tween on by the frame's time.</summary>
         public static void Step(float deltaTime)
         {
@@ -58,6 +65,8 @@ namespace DG.Tweening
             tween.onComplete = action;
             return tween;
         }
+
+        public static int DOKill(this Component target) => DOTween.Kill(target);
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {

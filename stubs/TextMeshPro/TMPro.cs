@@ -1,5 +1,5 @@
 // Stand-in for TextMeshPro (TMPro): a text graphic and an input field that validates each typed
-// character and keeps one caret index into its text.
+// character, keeps one caret index into its text and is focused while it is the selected object.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -49,6 +49,8 @@ namespace TMPro
             allSelected = true;
             position = m_Text.Length;
         }
+
+        public bool isFocused => EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject;
 
         public int caretPosition { get => position; set => position = Math.Clamp(value, 0, m_Text.Length); }
         public int stringPosition { get => position; set => position = Math.Clamp(value, 0, m_Text.Length); }

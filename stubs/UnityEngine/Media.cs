@@ -1,6 +1,7 @@
 // Stand-in for the game engine's images, sounds and loaders: textures decode PNG and JPEG through
 // StbImageSharp, clips read WAV headers and OGG through NVorbis, sources play for the clip's length
-// in engine time, and the screen capture writes a blank PNG of the screen's size (nothing is drawn).
+// in engine time (a looping one until stopped), and the screen capture writes a blank PNG of the
+// screen's size (nothing is drawn).
 using System;
 using System.IO;
 using StandIn;
@@ -110,7 +111,9 @@ namespace UnityEngine
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
-        public bool isPlaying => playing && clip != null && (Time.time - startTime) * pitch < clip.length;
+        public bool loop { get; set; }
+        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
+        public bool isPlaying => playing && clip != null && (loop || (Time.time - startTime) * pitch < clip.length);
 
         public void Play()
         {
@@ -155,6 +158,12 @@ namespace UnityEngine
     }
 }
 
+namespace UnityEngine.Audio
+{
+    /// <summary>A mixer group a source's output is routed to; nothing is mixed here.</summary>
+    public class AudioMixerGroup : Object { }
+}
+
 namespace UnityEngine.Networking
 {
     public class DownloadHandler { }
@@ -167,7 +176,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public string url { get; }
         public DownloadHandler downloadHandler { get; }
@@ -187,6 +196,8 @@ namespace UnityEngine.Networking
             }
             return new UnityWebRequestAsyncOperation();
         }
+
+        public void Dispose() { }
     }
 
     public static class UnityWebRequestMultimedia
