@@ -87,7 +87,7 @@ public class BackgroundCommandPage : AssetCommandPage, ICommandPageSaver
     /// </summary>
     public void Browse()
     {
-        FolderSelectPage titleSelectPage = CommandPageElements.Instanace.TitleSelectPage;
+        FolderSelectPage titleSelectPage = CommandPageElements.Instance.TitleSelectPage;
 
         if (titleSelectPage.IsOpened)
         {

@@ -9,14 +9,14 @@ public class CommandPageElements : MonoBehaviour
     [field: SerializeField] public FolderSelectPage AssetSelectPage { get; private set; }
     [SerializeField] private LoadingImage loadingImage;
 
-    public static CommandPageElements Instanace { get; private set; }
-    public static LoadingImage LoadingImage => Instanace.loadingImage;
+    public static CommandPageElements Instance { get; private set; }
+    public static LoadingImage LoadingImage => Instance.loadingImage;
 
     private void Awake()
     {
-        if (Instanace == null)
+        if (Instance == null)
         {
-            Instanace = this;
+            Instance = this;
         }
         else
         {

@@ -333,8 +333,8 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
     /// </summary>
     public void Browse()
     {
-        FolderSelectPage titleSelectPage = CommandPageElements.Instanace.TitleSelectPage;
-        FolderSelectPage characterSelectPage = CommandPageElements.Instanace.AssetSelectPage;
+        FolderSelectPage titleSelectPage = CommandPageElements.Instance.TitleSelectPage;
+        FolderSelectPage characterSelectPage = CommandPageElements.Instance.AssetSelectPage;
 
         // Leaves a browse already in progress alone rather than opening the title list a second
         // time.
