@@ -126,8 +126,8 @@ public class CaptureMenu : MonoBehaviour
         tweener.TweenBack();
         // Hover handling in Update stays off until the pointer first reaches the trigger area
         // after the run starts.
-        initialMouseOverRoutine = StartCoroutine(_());
-        IEnumerator _()
+        initialMouseOverRoutine = StartCoroutine(WaitForMouseOverTrigger());
+        IEnumerator WaitForMouseOverTrigger()
         {
             yield return new WaitUntil(IsMouseOverTrigger);
             interactable = true;

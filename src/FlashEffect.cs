@@ -20,8 +20,8 @@ public class FlashEffect : MonoBehaviour
 
     public void Flash()
     {
-        StartCoroutine(_());
-        IEnumerator _()
+        StartCoroutine(FlashRoutine());
+        IEnumerator FlashRoutine()
         {
             IsFlashing = true;
             // Saves the color because DOFade changes its alpha, and it is put back after the fade.

@@ -20,8 +20,8 @@ public class InputFieldLineLimit : MonoBehaviour
     {
         print(cachedTextGenerator.lineCount);
         print(cachedTextGenerator.lines.Count);
-        StartCoroutine(_());
-        IEnumerator _()
+        StartCoroutine(RemoveOverflowRoutine());
+        IEnumerator RemoveOverflowRoutine()
         {
             // Waits one frame so the text generator has laid out the new text before lines are
             // counted.

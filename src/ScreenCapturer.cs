@@ -18,8 +18,8 @@ public class ScreenCapturer : MonoBehaviour
         var fileName = $"{CaptureFileName}-{FileUtility.GetDateTimeSuffix()}.png";
         var path = $"{CaptureMenu.CaptureFolderPath}/{fileName}";
 
-        StartCoroutine(_());
-        IEnumerator _()
+        StartCoroutine(CaptureRoutine());
+        IEnumerator CaptureRoutine()
         {
             flashEffect.Flash();
 
