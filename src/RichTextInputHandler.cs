@@ -17,7 +17,7 @@ public class RichTextInputHandler : MonoBehaviour
         // Returns every character as typed, so no input is changed.
         inputField.onValidateInput += (input, charIndex, addedChar) => 
         {
-            return MyValidate(addedChar);
+            return ValidateChar(addedChar);
         };
 
 
@@ -31,7 +31,7 @@ public class RichTextInputHandler : MonoBehaviour
     {
     }
     
-    char MyValidate(char charToValidate) 
+    char ValidateChar(char charToValidate) 
     {
         return charToValidate;
     }
@@ -66,7 +66,7 @@ public class RichTextInputHandler : MonoBehaviour
     {
         // Adds an empty pair of tags; stepping past "<b>" (3 characters) puts typing inside the
         // tags.
-        string b = "<b></b>";
+        string boldTags = "<b></b>";
         var currentCaretPos = inputField.caretPosition;
         var currentStringPos = inputField.stringPosition;
         
@@ -78,10 +78,10 @@ public class RichTextInputHandler : MonoBehaviour
             currentTagIndex = currentStringPos;
             
             
-            inputField.text = inputField.text.Insert(currentStringPos, b);
+            inputField.text = inputField.text.Insert(currentStringPos, boldTags);
             
             print(currentStringPos);
-            print(inputField.text.IndexOf(b));
+            print(inputField.text.IndexOf(boldTags));
             
             inputField.stringPosition += 3;
             boldOn = true;

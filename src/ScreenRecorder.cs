@@ -34,9 +34,9 @@ public class ScreenRecorder : MonoBehaviour
         var audioListener = recordingCam.GetComponent<AudioListener>();
         // Video bitrate of 10,000,000 bits per second; the 2 below is passed straight to
         // MP4Recorder.
-        var videoBitMode = 10000000; // 10M
-        var audioBitMode = 96000; // 96000
-        recorder = new MP4Recorder(videoWidth, videoHeight, frameRate, sampleRate, channelCount, videoBitMode, 2, audioBitMode);
+        var videoBitRate = 10000000; // 10M
+        var audioBitRate = 96000;
+        recorder = new MP4Recorder(videoWidth, videoHeight, frameRate, sampleRate, channelCount, videoBitRate, 2, audioBitRate);
         cameraInput = new CameraInput(recorder, clock, recordingCam);
         audioInput = new AudioInput(recorder, clock, audioListener);
     }

@@ -56,8 +56,8 @@ public class SnapScroll : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
 
             Rect targetContentMargins = new Rect( targetContentRectPos, targetScrollRect.content.rect.size );
 
-            Vector2 maxOfcontentrect = targetScrollRect.content.TransformPoint( targetContentMargins.max );
-            print( targetScrollRect.viewport.InverseTransformPoint( maxOfcontentrect ) );
+            Vector2 maxOfContentRect = targetScrollRect.content.TransformPoint( targetContentMargins.max );
+            print( targetScrollRect.viewport.InverseTransformPoint( maxOfContentRect ) );
             print( targetScrollRect.viewport.rect.max );
 
             targetScrollRect.content.localPosition = targetContentRectPos;

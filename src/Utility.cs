@@ -103,10 +103,10 @@ public class Utility : MonoBehaviour
         }
         // TextEditor copies its selection to the system clipboard, so the whole text is selected
         // first.
-        TextEditor t = new TextEditor();
-        t.text = text;
-        t.SelectAll();
-        t.Copy();
+        TextEditor textEditor = new TextEditor();
+        textEditor.text = text;
+        textEditor.SelectAll();
+        textEditor.Copy();
         //output success message.
         string message = "'" + text + "' has been copied to clipboard";
         if ( !string.IsNullOrEmpty( successMsg ) )
