@@ -165,9 +165,7 @@ public class CaptureMenu : MonoBehaviour
 
     public bool IsMouseOverTrigger()
     {
-        var trig = triggerRectTransform;
-        var mousePos = (Vector2)Input.mousePosition;
-        return RectTransformUtility.RectangleContainsScreenPoint(trig, mousePos);
+        return RectTransformUtility.RectangleContainsScreenPoint(triggerRectTransform, Input.mousePosition);
     }
 
     private void Update()

@@ -370,9 +370,7 @@ public class CommandEntryManager : MonoBehaviour
 
             if (command.GetType() == typeof(TCommand))
             {
-                var tCommand = command as TCommand;
-
-                return tCommand;
+                return command as TCommand;
             }
         }
 

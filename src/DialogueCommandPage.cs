@@ -115,7 +115,6 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
     {
         command.CharacterName = nameInput.text;
         command.DialogueText = dialogueInput.text;
-        command.CharacterName = nameInput.text;
 
         if (selectedImage != null)
         {
@@ -125,7 +124,7 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
 
         // Flip state is read back from the sign of the preview's x scale rather than kept in a
         // field; FlipPortrait and SetImageFlipped are what set that sign.
-        command.IsPortraitFlipped = portraitImage.rectTransform.localScale.x < 0 ? true : false;
+        command.IsPortraitFlipped = portraitImage.rectTransform.localScale.x < 0;
         command.PortraitPosition = portraitPosition;
         command.TextPanelPosition = textPanelPosition;
         // Records which character tab the portrait came from, which need not be the tab shown now;

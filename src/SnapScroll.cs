@@ -40,7 +40,6 @@ public class SnapScroll : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
         Vector2 pos = eventData.position;
         float delta = pos.y - beginPos.y;
         float deltaAbs = Mathf.Abs( delta );
-        var childRect = targetScrollRect.content.rect;
 
         if ( deltaAbs >= dragThreshold )
         {

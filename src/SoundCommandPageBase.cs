@@ -99,8 +99,7 @@ public abstract class SoundCommandPageBase : AssetCommandPage, ICommandPageSaver
         
         if (soundCommand.Mode == SoundCommand.CommandMode.FadeOut)
         {
-            var duration = soundCommand.FadeDuration;
-            commandText = $"Fade {SoundType.ToString()} over {duration} seconds.";
+            commandText = $"Fade {SoundType.ToString()} over {soundCommand.FadeDuration} seconds.";
         }
         else
         {
