@@ -294,16 +294,18 @@ public class DialogueCommandPage : AssetCommandPage, ICommandPageSaver
 
     public void TogglePortraitPosition()
     {
-        // Cycles position value 0 to 1, Center to 2, and anything else back to 0.
-        PortraitPosition = (SubtitlePanelControl.PortraitPosition)
-            ((int)PortraitPosition == 0 ? 1 : PortraitPosition == SubtitlePanelControl.PortraitPosition.Center ? 2 : 0);
+        // Cycles Left to Center, Center to Right, and anything else back to Left.
+        PortraitPosition = PortraitPosition == SubtitlePanelControl.PortraitPosition.Left ? SubtitlePanelControl.PortraitPosition.Center
+            : PortraitPosition == SubtitlePanelControl.PortraitPosition.Center ? SubtitlePanelControl.PortraitPosition.Right
+            : SubtitlePanelControl.PortraitPosition.Left;
     }
 
     public void ToggleTextPanelPosition()
     {
-        // Cycles text panel value 0 to 2, Center to 0, and anything else to 1.
-        TextPanelPosition = (SubtitlePanelControl.TextPanelPosition)
-            ((int)TextPanelPosition == 0 ? 2 : TextPanelPosition == SubtitlePanelControl.TextPanelPosition.Center ? 0 : 1);
+        // Cycles the text panel Up to Down, Center to Up, and anything else to Center.
+        TextPanelPosition = TextPanelPosition == SubtitlePanelControl.TextPanelPosition.Up ? SubtitlePanelControl.TextPanelPosition.Down
+            : TextPanelPosition == SubtitlePanelControl.TextPanelPosition.Center ? SubtitlePanelControl.TextPanelPosition.Up
+            : SubtitlePanelControl.TextPanelPosition.Center;
     }
 
     public void PreviewDialogue()
